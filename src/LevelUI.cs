@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using System;
 using System.Linq;
  
-using Tags;
+using static Tags;
 using Soomla.Store;
 using Soomla.Store.norlavia;
 
@@ -467,9 +467,9 @@ public class LevelUI : MonoBehaviour
     IEnumerator OpenUnitSelectMenu()
     {
         yield return new WaitForSeconds(1f);
-        GameObject UnitSelectMenu = Singleton<GeneralPool>.Instance.getItemFromPool(GameTags.UI, "UnitSelectMenu");
+        GameObject unitSelectMenu = Singleton<GeneralPool>.Instance.getItemFromPool(GameTags.UI, "UnitSelectMenu");
         // The menu is told how many slots are free so it can limit selection to that count.
-        UnitSelectMenu.GetComponent<UnitSelectMenu>().OpenUnitSelectMenu(UnitSlotsList.Count);
+        unitSelectMenu.GetComponent<UnitSelectMenu>().OpenUnitSelectMenu(UnitSlotsList.Count);
 
         yield return null;
     }

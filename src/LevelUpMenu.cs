@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Tags;
+using static Tags;
 
 /// <summary>
 /// Full-screen level-up menu showing one reward card per unlock; cards come from the pool and are

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MyUniverse;
+using static MyUniverse;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 /// <summary>

@@ -99,7 +99,7 @@ public class VELTEREL_ObjectivesManager : Singleton<VELTEREL_ObjectivesManager>,
     void HandleletTheGameBegin ()
     {
         isCompleted = true;
-        if( CurrentGame.currentGameType == Constants.GameTypes.SURVIVAL && CurrentGame.currentStageProps.objectivesDict!=null)
+        if( CurrentGame.currentGameType == GameManager.GameType.Campaign && CurrentGame.currentStageProps.objectivesDict!=null)
         {
             currentObjectivesDict.Clear();
             foreach (var item in CurrentGame.currentStageProps.objectivesDict) {                               

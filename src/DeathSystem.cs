@@ -1,0 +1,69 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Holds an object's hit points and its death: once, the object's pre-death hook runs and it goes back to
+/// the pool. A dying enemy counts as killed and, in survival, gives its XP.
+/// </summary>
+public class DeathSystem : MonoBehaviour, IReset
+{
+    public static event Action<GameObject> enemyDied;
+
+    public int hitPoints = 10;
+    public int xpValue = 5;
+
+    private int currentHitPoints;
+    private bool isDead;
+
+    public int HitPoints { get { return currentHitPoints; } }
+
+    void Awake()
+    {
+        currentHitPoints = hitPoints;
+    }
+
+    public void TakeDamage(int points)
+    {
+        if (isDead)
+        {
+            return;
+        }
+        currentHitPoints -= points;
+        if (currentHitPoints <= 0)
+        {
+            Die();
+        }
+    }
+
+    public void Die()
+    {
+        if (isDead)
+        {
+            return;
+        }
+        isDead = true;
+        ObjectData data = GetComponent<ObjectData>();
+        if (data != null)
+        {
+            data.PreDeath();
+        }
+        bool isEnemy = CompareTag(Tags.TagValues[(int)Tags.GameTags.Enemy]);
+        if (isEnemy)
+        {
+            GameStatistics.Instance.LogIncreasingStat(Constants.PlayerStats.STAT_KILLED_ENEMIES.ToString(), 1);
+            if (CurrentGame.currentGameType == GameManager.GameType.Survival)
+            {
+                SurvivalModeManager.Instance.AddXpToBuffer(xpValue);
+            }
+        }
+        Singleton<GeneralPool>.Instance.returnItemToPool(gameObject);
+        if (isEnemy && enemyDied != null)
+            enemyDied(gameObject);
+    }
+
+    public void ResetToDefaults()
+    {
+        currentHitPoints = hitPoints;
+        isDead = false;
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in's state is global: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts from a fresh data folder and a reset engine, and boots the game as the host does.
+/// Exceptions the game throws inside engine callbacks fail the test.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected GameTest()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+        EngineHost.Log = TextWriter.Null;
+        EngineHost.Reset();
+        Commands.Boot();
+    }
+
+    public void Dispose()
+    {
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    protected static void Wait(float seconds)
+    {
+        EngineHost.Advance(seconds);
+    }
+
+    protected static void Click(string name, string method = null, string arg = null)
+    {
+        Commands.Click(name, method, arg);
+    }
+
+    protected static string Text(string objectName)
+    {
+        return Commands.Find(objectName).GetComponent<UnityEngine.UI.Text>().text;
+    }
+}
