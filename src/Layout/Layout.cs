@@ -16,6 +16,11 @@ public static class Layout
         EngineHost.RegisterScene(BootScene, SplashLayout.Build);
         EngineHost.RegisterScene(Constants.GameLevels.Scene_Main_Menu.ToString(), MainMenuLayout.Build);
         CommonUILayout.Register();
+        PlanetaryLayout.Register();
+        StoreLayout.Register();
+        LevelLayout.Register();
+        SurvivalLayout.Register();
+        ProfileLayout.Register();
     }
 
     public static void Prefab(string path, Func<GameObject> build)

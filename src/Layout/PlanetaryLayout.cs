@@ -1,0 +1,9 @@
+/// <summary>
+/// The planetary scenes and prefabs.
+/// </summary>
+public static class PlanetaryLayout
+{
+    public static void Register()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// The profile scenes and prefabs.
+/// </summary>
+public static class ProfileLayout
+{
+    public static void Register()
+    {
+    }
+}
