@@ -51,10 +51,12 @@ public static class Commands
         }
     }
 
-    /// <summary>The newest active object of that name ("(Clone)" left off).</summary>
+    /// <summary>The newest active object of that name ("(Clone)" left off), else the newest showing that text.</summary>
     public static GameObject Find(string name)
     {
-        GameObject found = EngineHost.LiveObjects().LastOrDefault(g => g.activeInHierarchy && g.name.Replace("(Clone)", "") == name);
+        GameObject[] active = EngineHost.LiveObjects().Where(g => g.activeInHierarchy).ToArray();
+        GameObject found = active.LastOrDefault(g => g.name.Replace("(Clone)", "") == name)
+            ?? active.LastOrDefault(g => g.GetComponents<Text>().Any(t => t.enabled && t.text == name));
         if (found == null)
         {
             throw new ArgumentException("no active object named " + name);
@@ -63,13 +65,16 @@ public static class Commands
     }
 
     /// <summary>With a method, what a button's OnClick does (a public method, 0 or 1 argument); without, a
-    /// pointer click. One frame follows.</summary>
+    /// pointer click, which goes to the nearest object up the hierarchy that handles it. One frame follows.</summary>
     public static void Click(string name, string method = null, string arg = null)
     {
         GameObject target = Find(name);
         if (method == null)
         {
-            foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>())
+            Transform t = target.transform;
+            while (t.parent != null && t.GetComponent<IPointerClickHandler>() == null)
+                t = t.parent;
+            foreach (IPointerClickHandler h in t.gameObject.GetComponents<IPointerClickHandler>())
                 h.OnPointerClick(new PointerEventData());
         }
         else
