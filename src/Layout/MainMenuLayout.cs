@@ -15,6 +15,7 @@ public static class MainMenuLayout
         menu.ContinueButton = Layout.Button(canvas, "ContinueButton", "Continue", menu.PlayGame).gameObject;
         Layout.Button(canvas, "SurvivalButton", "Survival", menu.LoadSurvivalMode);
         Layout.Button(canvas, "SettingsButton", "Settings", menu.SettingsMenu);
+        Layout.Button(canvas, "StoreButton", "Store", () => GameManager.Instance.OpenStoreWithTab(StoreUI.StoreTabs.Store));
         Layout.Button(canvas, "ExitButton", "Exit", menu.ExitApplication);
         menu.FadeInPanelCG = Layout.Child<CanvasGroup>(canvas, "FadeInPanel");
 
