@@ -453,11 +453,10 @@ public class LevelUI : MonoBehaviour
         {
             GameObject newSlot = Singleton<GeneralPool>.Instance.getItemFromPool(GameTags.UI, "UnitSlot");
             newSlot.transform.SetParent(SlotsRight.transform);
-            // j is no longer incremented, so every right-hand slot gets the same name as the first
-            // right slot; the sort by name then cannot tell them apart.
             newSlot.name = j.ToString();
             newSlot.transform.localScale = Vector3.one;
             UnitSlotsList.Add(newSlot);
+            j++;
         }
 
         // Reversed so the first left slot, named "0", sits at the end and is filled first.

@@ -4,8 +4,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// A weapon slot of the level: filling it builds the weapon (paid in crystals and power); a click on a
-/// filled slot takes the weapon back and empties it.
+/// A weapon slot of the level: a weapon assigned before the start can be taken back with a click, which
+/// empties the slot; when the game begins the slot builds its weapon (paid in crystals and power).
 /// </summary>
 public class UIUnitSlot : MonoBehaviour, IPointerClickHandler, IReset
 {
@@ -18,19 +18,36 @@ public class UIUnitSlot : MonoBehaviour, IPointerClickHandler, IReset
 
     private string unitName;
     private GameObject unit;
+    private bool started;
 
     public string UnitName { get { return unitName; } }
+
+    void OnEnable()
+    {
+        GameManager.letTheGameBegin += HandleletTheGameBegin;
+    }
+
+    void OnDisable()
+    {
+        GameManager.letTheGameBegin -= HandleletTheGameBegin;
+    }
 
     public void Initialize(string weaponName)
     {
         unitName = weaponName;
         UnitNameText.text = weaponName;
         Icon.sprite = SpritesManager.Instance.GetIconForUnit(weaponName);
-        unit = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.Weapon, weaponName);
-        if (unit != null)
+    }
+
+    private void HandleletTheGameBegin()
+    {
+        started = true;
+        if (unitName == null)
         {
-            unit.transform.position = transform.position;
+            return;
         }
+        unit = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.Weapon, unitName);
+        unit.transform.position = transform.position;
         ResourceManager.Instance.DecreaseCrystals(crystalCost);
         ResourceManager.Instance.DecreasePower(powerCost);
         GameStatistics.Instance.LogIncreasingStat(Constants.PlayerStats.STAT_WEAPON_BUILD_COUNT.ToString(), 1);
@@ -38,7 +55,7 @@ public class UIUnitSlot : MonoBehaviour, IPointerClickHandler, IReset
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        if (unitName == null)
+        if (unitName == null || started)
         {
             return;
         }

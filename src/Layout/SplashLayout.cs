@@ -23,6 +23,8 @@ public static class SplashLayout
         Manager<GameDifficultyManager>();
         Manager<VELTEREL_AdManager>();
         Layout.Child<MyUniverse>(null, "MyUniverse").systems = new List<NORLAVIA_PlanetarySystem>();
+        SpritesManager sprites = Manager<SpritesManager>();
+        sprites.allSprites = new List<string> { "UIMedalSilver", "UIMedalGold", "UIMedalInsane" }.ConvertAll(n => new Sprite { name = n });
 
         SplashScreen splash = Layout.Child<SplashScreen>(null, "SplashScreen");
         Layout.Label(splash.gameObject, "Title", "Loading...");
@@ -30,7 +32,7 @@ public static class SplashLayout
         {
             Manager<GameDataManager>(),
             Manager<PlanetSystemDetails>(),
-            Manager<SpritesManager>(),
+            sprites,
             Manager<Store>(),
             Manager<StoreEventsHandler>(),
             Manager<StoreInfoLocal>(),
