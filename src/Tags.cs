@@ -14,8 +14,7 @@ public class Tags
         Weapon,
         Planet,
         FX,
-        PickUp,
-        Wall
+        PickUp
     }
 
     public static string[] TagValues = Enum.GetNames(typeof(GameTags));

@@ -23,7 +23,7 @@ public abstract class GameTest : IDisposable
 
     public void Dispose()
     {
-        Assert.Empty(EngineHost.Errors);
+        Assert.True(EngineHost.Errors.Count == 0, string.Join("\n", EngineHost.Errors));
     }
 
     protected static void Wait(float seconds)

@@ -141,7 +141,7 @@ namespace UnityEngine
                 EngineHost.SendToObject(b.gameObject, "OnTriggerEnter2D", a2);
                 return;
             }
-            Vector2 n = ((Vector2)(Center2D(a2) - Center2D(b2))).normalized;
+            Vector2 n = Normal2D(a2, b2);
             Vector2 point = (Center2D(a2) + Center2D(b2)) * 0.5f;
             EngineHost.SendToObject(a.gameObject, "OnCollisionEnter2D",
                 new Collision2D { collider = b2, contacts = new[] { new ContactPoint2D { point = point, normal = n } } });
@@ -178,6 +178,16 @@ namespace UnityEngine
         }
 
         static Vector3 Center2D(Collider2D c) { return c.transform.position; }
+
+        /// <summary>From b towards a: between circles along their centres, else along the axis of least overlap.</summary>
+        static Vector2 Normal2D(Collider2D a, Collider2D b)
+        {
+            Vector2 d = Center2D(a) - Center2D(b);
+            if (a is CircleCollider2D && b is CircleCollider2D) return d.normalized;
+            Vector2 h = HalfExtents2D(a) + HalfExtents2D(b);
+            float overlapX = h.x - System.Math.Abs(d.x), overlapY = h.y - System.Math.Abs(d.y);
+            return overlapX < overlapY ? new Vector2(System.Math.Sign(d.x), 0) : new Vector2(0, System.Math.Sign(d.y));
+        }
 
         static bool Overlap2D(Collider2D a, Collider2D b)
         {
