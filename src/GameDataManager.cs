@@ -159,14 +159,17 @@ public class GameDataManager : Singleton<GameDataManager>, IInitCallBack
         Save();
     }
 
+    /// <summary>
+    /// Copies: the store's balance events write back into the save while a caller walks these.
+    /// </summary>
     public List<SaveData.CurrencyData> GetAllCurrencyData()
     {
-        return save.currencies;
+        return save.currencies.ConvertAll(c => new SaveData.CurrencyData { soomlaCurrencyID = c.soomlaCurrencyID, balance = c.balance });
     }
 
     public List<SaveData.VirtualItemData> GetAllVirtualItemsData()
     {
-        return save.virtualItems;
+        return save.virtualItems.ConvertAll(v => new SaveData.VirtualItemData { soomlaVirtualItemID = v.soomlaVirtualItemID, balance = v.balance });
     }
 
     public void UpdateCurrencyDetails(VirtualCurrency virtualCurrency, int balance)

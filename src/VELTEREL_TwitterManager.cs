@@ -7,6 +7,9 @@ public class VELTEREL_TwitterManager : Singleton<VELTEREL_TwitterManager>, IInit
     static bool IsAuthenticated = false;
 
     public void Init(Action callBack) {   
+        SA_Singleton<AndroidTwitterManager>.instance.OnTwitterInitedAction += OnTwitterInitedAction;
+        SA_Singleton<AndroidTwitterManager>.instance.OnAuthCompleteAction += OnAuthCompleteAction;
+        SA_Singleton<AndroidTwitterManager>.instance.OnPostingCompleteAction += OnPostingCompleteAction;
         InitComplete();
         callBack.Invoke();     
     }

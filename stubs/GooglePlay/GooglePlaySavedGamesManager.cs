@@ -2,6 +2,7 @@
 // kept in memory by title. A test can make "another device" write a title, so the next local write of
 // that title raises a conflict for the game to resolve.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -143,8 +144,15 @@ public class GooglePlaySavedGamesManager : SA_Singleton<GooglePlaySavedGamesMana
         }
     }
 
+    // Answers on the next frame, as the plug-in answers from the device.
     public void LoadAvailableSavedGames()
     {
+        StartCoroutine(AnswerAvailableSavedGames());
+    }
+
+    private IEnumerator AnswerAvailableSavedGames()
+    {
+        yield return null;
         availableGameSaves.Clear();
         foreach (GP_Snapshot snapshot in snapshots.Values)
         {

@@ -522,7 +522,8 @@ namespace UnityEngine
         /// the preferences again (from GAME_DATA_DIR as it is now).</summary>
         public static void Reset()
         {
-            foreach (GameObject g in objects.ToList()) Destroy(g);
+            // Scripts' OnDisable may make objects (plug-in singletons) while others go: a second pass takes those.
+            for (int pass = 0; pass < 2; pass++) foreach (GameObject g in objects.ToList()) Destroy(g);
             objects = new List<GameObject>();
             behaviours = new List<Component>();
             coroutines = new List<Coroutine>();
