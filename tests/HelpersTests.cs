@@ -59,9 +59,8 @@ public class HelpersTests : GameTest
             Screen.SetResolution(1280, 720, true);
         }
         Assert.Same(GameManager.Instance.GetEmtptyIcon(), SpritesManager.Instance.GetUIIconFor("no_such_icon"));
-        Sprite gold = Resources.Load<Sprite>("UIMedalGold");
-        SpritesManager.Instance.allSprites.Add(gold);
-        Assert.Same(gold, SpritesManager.Instance.GetMedalSpriteForDifficulty(DifficultyLevel.name.Hard));
+        Assert.Equal("UIMedalGold", SpritesManager.Instance.GetMedalSpriteForDifficulty(DifficultyLevel.name.Hard).name);
+        Assert.Equal("UIMedalInsane", SpritesManager.Instance.GetMedalSpriteForDifficulty(DifficultyLevel.name.Extreme).name);
 
         // UpgradedObject: shown only at its unit's upgrade level.
         GameObject parentUnit = new GameObject("Laser");
