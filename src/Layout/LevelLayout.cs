@@ -145,6 +145,7 @@ public static class LevelLayout
         menu.DifficultyText = Layout.Label(panel, "Difficulty", string.Empty);
         menu.medalsList = new List<Image> { Layout.Child<Image>(panel, "Medal") };
         menu.RewardsContainerObject = Layout.Child(panel, "Rewards");
+        ProfileLayout.XPBar(panel);
         Layout.Button(panel, "ContinueButton", "Continue",
             () => Singleton<LevelLoader>.Instance.LoadLevel(Constants.GameLevels.Scene_Planetary_System, true));
         return panel;

@@ -41,16 +41,24 @@ public static class ProfileLayout
         questsPage.SetActive(false);
         profile.questToggle.onValueChanged.AddListener(questsPage.SetActive);
 
-        XPBarScript bar = Layout.Child<XPBarScript>(root, "XPBar");
-        bar.XPBar = bar.gameObject.AddComponent<Slider>();
-        bar.LevelText = Layout.Label(bar.gameObject, "XPLevel", "0");
-        bar.CurrentXPText = Layout.Label(bar.gameObject, "CurrentXP", "0");
-        bar.RequiredXPText = Layout.Label(bar.gameObject, "RequiredXP", "0");
+        XPBar(root);
 
         profile.logInOutButtonText = Layout.Button(root, "LogInOutButton", "Log In", profile.LogInOutGooglePlus).GetComponent<Text>();
         Layout.Button(root, "CloudSavesButton", "Cloud Saves", () => Singleton<VELTEREL_CloudSaveManager>.Instance.OpenCustomCloudSaveUI());
         Layout.Button(root, "ProfileCloseButton", "Close", profile.CloseMenu);
         return root;
+    }
+
+    /// <summary>
+    /// The XP bar, where XP is seen to grow: the profile and the level end menus.
+    /// </summary>
+    public static void XPBar(GameObject parent)
+    {
+        XPBarScript bar = Layout.Child<XPBarScript>(parent, "XPBar");
+        bar.XPBar = bar.gameObject.AddComponent<Slider>();
+        bar.LevelText = Layout.Label(bar.gameObject, "XPLevel", "0");
+        bar.CurrentXPText = Layout.Label(bar.gameObject, "CurrentXP", "0");
+        bar.RequiredXPText = Layout.Label(bar.gameObject, "RequiredXP", "0");
     }
 
     static GameObject GameStat()

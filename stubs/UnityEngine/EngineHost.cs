@@ -120,7 +120,7 @@ namespace UnityEngine
                     }
                     else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
                     {
-                        var child = new GameObject(f.Name);
+                        var child = ft == typeof(RectTransform) ? new GameObject(f.Name, ft) : new GameObject(f.Name);
                         child.transform.SetParent(target.transform, false);
                         Component c = typeof(Transform).IsAssignableFrom(ft) ? child.transform : child.AddComponent(ft);
                         f.SetValue(target, c);

@@ -126,6 +126,13 @@ namespace UnityEngine
             foreach (Transform child in t.children.ToArray()) Collect(child, type, includeInactive, found);
         }
 
+        public T[] GetComponentsInParent<T>()
+        {
+            var found = new List<T>();
+            for (Transform t = transform; t != null; t = t.parent) found.AddRange(t.gameObject.GetComponents<T>());
+            return found.ToArray();
+        }
+
         public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parent)
@@ -184,6 +191,7 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return owner.GetComponentsInChildren(type, includeInactive); }
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
+        public T[] GetComponentsInParent<T>() { return owner.GetComponentsInParent<T>(); }
         public bool CompareTag(string t) { return owner.CompareTag(t); }
     }
 

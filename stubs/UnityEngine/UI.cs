@@ -77,6 +77,12 @@ namespace UnityEngine.UI
     public class Selectable : Behaviour
     {
         public bool interactable = true;
+
+        /// <summary>Interactable, and no CanvasGroup above it says otherwise.</summary>
+        internal bool IsInteractable()
+        {
+            return isActiveAndEnabled && interactable && GetComponentsInParent<CanvasGroup>().All(g => g.interactable);
+        }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -87,7 +93,7 @@ namespace UnityEngine.UI
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (isActiveAndEnabled && interactable) onClick.Invoke();
+            if (IsInteractable()) onClick.Invoke();
         }
     }
 
@@ -137,7 +143,7 @@ namespace UnityEngine.UI
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (isActiveAndEnabled && interactable) isOn = !isOn;
+            if (IsInteractable()) isOn = !isOn;
         }
     }
 
