@@ -74,6 +74,9 @@ public static class Commands
             Transform t = target.transform;
             while (t.parent != null && t.GetComponent<IPointerClickHandler>() == null)
                 t = t.parent;
+            Collider hit = t.GetComponent<Collider>();
+            if (hit != null && !hit.enabled)
+                throw new ArgumentException(name + " cannot be tapped now (its collider is off)");
             foreach (IPointerClickHandler h in t.gameObject.GetComponents<IPointerClickHandler>())
                 h.OnPointerClick(new PointerEventData());
         }

@@ -141,7 +141,7 @@ public class GameDataManager : Singleton<GameDataManager>, IInitCallBack
     /// </summary>
     public bool GetLockStatusOfStage(NORLAVIA_PlanetStage stage)
     {
-        if (string.IsNullOrEmpty(stage.unlockLevelID) || stage.unlockLevelID.Equals("none"))
+        if (string.IsNullOrEmpty(stage.unlockLevelID))
         {
             return false;
         }
