@@ -22,7 +22,18 @@ public class UpgradableUnit : MonoBehaviour, IReset
 
     void OnEnable()
     {
+        GameManager.levelFailed += HandlelevelFailed;
         StartCoroutine(Fire());
+    }
+
+    void OnDisable()
+    {
+        GameManager.levelFailed -= HandlelevelFailed;
+    }
+
+    private void HandlelevelFailed(string reason)
+    {
+        StopAllCoroutines();
     }
 
     IEnumerator Fire()
