@@ -1,11 +1,14 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Soomla.Store.norlavia;
 
 /// <summary>
 /// A weapon slot of the level: a weapon assigned before the start can be taken back with a click, which
-/// empties the slot; when the game begins the slot builds its weapon (paid in crystals and power).
+/// empties the slot; when the game begins the slot builds its weapon (paid in crystals and power) and shows
+/// the weapon's power-ups.
 /// </summary>
 public class UIUnitSlot : MonoBehaviour, IPointerClickHandler, IReset
 {
@@ -16,9 +19,12 @@ public class UIUnitSlot : MonoBehaviour, IPointerClickHandler, IReset
     public int crystalCost = 20;
     public int powerCost = 10;
 
+    private static readonly string[] powerUps = { StoreAssets.DOUBLE_DAMAGE_ID, StoreAssets.DOUBLE_RATE_ID, StoreAssets.SHIELD_ID };
+
     private string unitName;
     private GameObject unit;
     private bool started;
+    private readonly List<GameObject> powerUpObjects = new List<GameObject>();
 
     public string UnitName { get { return unitName; } }
 
@@ -51,6 +57,17 @@ public class UIUnitSlot : MonoBehaviour, IPointerClickHandler, IReset
         ResourceManager.Instance.DecreaseCrystals(crystalCost);
         ResourceManager.Instance.DecreasePower(powerCost);
         GameStatistics.Instance.LogIncreasingStat(Constants.PlayerStats.STAT_WEAPON_BUILD_COUNT.ToString(), 1);
+        foreach (string upgradeID in powerUps)
+        {
+            GameObject menuItem = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "UpgradeMenuItem");
+            menuItem.name = upgradeID;
+            menuItem.transform.SetParent(transform);
+            GameObject upg;
+            menuItem.GetComponent<UpgradeMenuItem>().Initialize(upgradeID, unit.GetComponent<UpgradableUnit>(), unitName, out upg);
+            upg.name = "Use_" + upgradeID;
+            powerUpObjects.Add(upg);
+            powerUpObjects.Add(menuItem);
+        }
     }
 
     public void OnPointerClick(PointerEventData eventData)
@@ -72,6 +89,11 @@ public class UIUnitSlot : MonoBehaviour, IPointerClickHandler, IReset
             Singleton<GeneralPool>.Instance.returnItemToPool(unit);
             unit = null;
         }
+        foreach (GameObject powerUp in powerUpObjects)
+        {
+            Singleton<GeneralPool>.Instance.returnItemToPool(powerUp);
+        }
+        powerUpObjects.Clear();
         unitName = null;
         UnitNameText.text = string.Empty;
         Icon.sprite = SpritesManager.Instance.GetEmptySprite();

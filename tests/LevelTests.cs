@@ -75,7 +75,14 @@ public class LevelTests : GameTest
     {
         var log = new StringWriter();
         EngineHost.Log = log;
-        Play("T1");
+        Click("PlayButton");
+        Click("CloseButton");
+        Wait(1);
+        Click("Tutorial");
+        Wait(1.5f);
+        Click("T1");
+        Click("PlayStageButton");
+        Wait(1.2f);
         Assert.Equal(new[] { "Cannon", "Laser" }, new[] { Text("0"), Text("1") }.OrderBy(t => t));
         Assert.False(Active("UnitSelectMenu"));
         Assert.True(EngineHost.RunUntil(() => Active("LevelWonMenu"), 30));
@@ -90,6 +97,14 @@ public class LevelTests : GameTest
         Assert.Equal(1, GameStatistics.Instance.GetStatValue("STAT_WIN_NUMBER"));
         Assert.Equal(Progress().maxValue, Progress().value);
         Assert.DoesNotContain("Failed to load interstitial", log.ToString());
+        Click("ContinueButton");
+        Wait(1);
+        Assert.Contains("TutorialStatus: Continue", Texts());
+        Click("SystemBackButton");
+        Wait(1);
+        Click("SystemSelectBackButton");
+        Wait(1);
+        Assert.Contains("ContinueButton: Continue", Texts());
     }
 
     [Fact]
@@ -286,5 +301,34 @@ public class LevelTests : GameTest
         Assert.Equal("UIMedalGold", Commands.Find("Medal").GetComponent<Image>().sprite.name);
         Assert.Equal(1, GameStatistics.Instance.GetStatValue("STAT_HARD_WIN_COUNT"));
         Assert.True(GameDataManager.Instance.GetStageCompletionStatus("A1", DifficultyLevel.name.Hard));
+    }
+
+    [Fact]
+    public void WeaponPowerUpsUnlockWhenBoughtAndOpenTheStoreOnlyOffTutorialStages()
+    {
+        Play("A1");
+        Click("Laser");
+        Click("StartButton");
+        UpgradeMenuItem doubleDamage = Commands.Find(StoreAssets.DOUBLE_DAMAGE_ID).GetComponent<UpgradeMenuItem>();
+        Assert.Equal("0", doubleDamage.ItemCount.text);
+        Assert.True(doubleDamage.disabledIndicator.enabled);
+        StoreInventory.GiveItem(StoreAssets.DOUBLE_DAMAGE_ID, 2);
+        Assert.Equal("2", doubleDamage.ItemCount.text);
+        Assert.False(doubleDamage.disabledIndicator.enabled);
+        Click("Use_" + StoreAssets.DOUBLE_DAMAGE_ID);
+        Assert.Equal("1", doubleDamage.ItemCount.text);
+        Assert.Equal(1, GameStatistics.Instance.GetStatValue("STAT_DD_USED"));
+
+        Click("PowerUpsStoreButton");
+        Assert.True(Commands.Find("Tab_PowerUps").GetComponent<Toggle>().isOn);
+        Assert.Equal(0, Time.timeScale);
+        Click("CloseStoreButton");
+        Assert.Equal(1, Time.timeScale);
+
+        Play("T2");
+        Click("Laser");
+        Click("StartButton");
+        Click("PowerUpsStoreButton");
+        Assert.False(Active("Tab_PowerUps"));
     }
 }

@@ -237,6 +237,29 @@ public class ProfileTests : GameTest
         Assert.Equal("Free +500", Text("Message"));
         Assert.True(Commands.Find("QuestsTab").GetComponent<Toggle>().isOn);
         Assert.True(Shows("QuestTitle: Enemy Hunter"));
+        Restart("OpenStoreTab=" + (int)StoreUI.StoreTabs.Scanners);
+        Assert.True(Commands.Find("Tab_Scanners").GetComponent<Toggle>().isOn);
+    }
+
+    [Fact]
+    public void ALevelSavesToTheCloudEvery300SecondsWhileSignedIn()
+    {
+        Click("PlayButton");
+        Click("CloseButton");
+        Wait(1);
+        Click("Tutorial");
+        Wait(1.5f);
+        Click("T1");
+        Click("PlayStageButton");
+        GooglePlaySavedGamesManager cloud = GooglePlaySavedGamesManager.Instance;
+        Wait(290);
+        cloud.LoadAvailableSavedGames();
+        Wait(0.1f);
+        Assert.Empty(cloud.AvailableGameSaves);
+        Wait(10);
+        cloud.LoadAvailableSavedGames();
+        Wait(0.1f);
+        Assert.StartsWith("NORLAVIA_AUTOSAVE_", cloud.AvailableGameSaves.Single().Title);
     }
 
     [Fact]

@@ -24,6 +24,8 @@ public static class LevelLayout
         Layout.Prefab("UI/PauseMenu", PauseMenu);
         Layout.Prefab("UI/ModuleMenu", ModuleMenu);
         Layout.Prefab("UI/LevelWonMenu", LevelWonMenu);
+        Layout.Prefab("UI/UpgradeMenuItem", UpgradeMenuItem);
+        Layout.Prefab("UpgradeItem/UpgradeItem", () => Layout.Child<UpgradeItem>(null, "UpgradeItem").gameObject.AddComponent<Image>().gameObject);
         Layout.Prefab("FX/Meteor", Meteor);
         Layout.Prefab("Enemy/MotherShip", MotherShip);
         foreach (string weapon in weapons)
@@ -149,6 +151,16 @@ public static class LevelLayout
         Layout.Button(panel, "ContinueButton", "Continue",
             () => Singleton<LevelLoader>.Instance.LoadLevel(Constants.GameLevels.Scene_Planetary_System, true));
         return panel;
+    }
+
+    static GameObject UpgradeMenuItem()
+    {
+        UpgradeMenuItem item = Layout.Child<UpgradeMenuItem>(null, "UpgradeMenuItem");
+        item.Icon = Layout.Child<Image>(item.gameObject, "Icon").gameObject;
+        item.ItemCount = Layout.Label(item.gameObject, "ItemCount", "0");
+        item.disabledIndicator = Layout.Child<Image>(item.gameObject, "Locked");
+        Layout.Button(item.gameObject, "PowerUpsStoreButton", "+", item.OpenPowerUpsStore);
+        return item.gameObject;
     }
 
     static GameObject Weapon(string name)
