@@ -196,7 +196,8 @@ public class LevelTests : GameTest
         Click("StartButton");
         Wait(25);
         Assert.Equal(8, Enemies().Length);
-        Assert.Single(Enemies(), e => e.GetComponent<MotherShip>() != null);
+        tk2dSprite lights = Enemies().Single(e => e.GetComponent<MotherShip>() != null).GetComponent<MotherShip>().Lights;
+        Assert.True(EngineHost.RunUntil(() => lights.color.a < 0.05f, 2.1f));
         Assert.Equal(7, Progress().value);
         Assert.Equal(new[] { "objectives", "won" }, order);
     }

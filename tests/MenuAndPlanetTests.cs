@@ -21,22 +21,6 @@ public class MenuAndPlanetTests : GameTest
     }
 
     /// <summary>
-    /// The scene loads, or, while no other issue has registered it yet, the engine says it is missing.
-    /// </summary>
-    static void ClickLoads(string button, Constants.GameLevels scene)
-    {
-        try
-        {
-            Click(button);
-            Assert.Equal(scene.ToString(), EngineHost.ActiveScene);
-        }
-        catch (ArgumentException e)
-        {
-            Assert.Equal("No scene registered as " + scene, e.Message);
-        }
-    }
-
-    /// <summary>
     /// With a completed stage, Play opens system select; Helios is the next system after Tutorial.
     /// </summary>
     static void OpenHelios()
@@ -81,12 +65,17 @@ public class MenuAndPlanetTests : GameTest
         Wait(0.1f);
         Assert.Equal("1. Tutorial", Text("HeadingText"));
 
+        Assert.True(Commands.Find("Tutorial").GetComponent<Planet>().PlanetOrbit.GetComponent<LineRenderer>().positionCount > 2);
+
         Click("SystemBackButton");
         Click("SystemSelectBackButton");
         Wait(0.1f);
+        Click("SurvivalButton");
+        Assert.Equal("Scene_SurvivalMode_Select", EngineHost.ActiveScene);
+        Click("BackButton");
+        Wait(0.1f);
         Click("ExitButton");
         Assert.True(EngineHost.QuitRequested);
-        ClickLoads("SurvivalButton", Constants.GameLevels.Scene_SurvivalMode_Select);
     }
 
     [Fact]
@@ -162,7 +151,8 @@ public class MenuAndPlanetTests : GameTest
         Assert.False(Commands.Find("PlayStageButton").GetComponent<Button>().interactable);
 
         Click("NormalToggle");
-        ClickLoads("PlayStageButton", Constants.GameLevels.Scene_Main_Level);
+        Click("PlayStageButton");
+        Assert.Equal("Scene_Main_Level", EngineHost.ActiveScene);
         Assert.Equal("A1", CurrentGame.currentStage.ID);
         Assert.Equal(DifficultyLevel.name.Normal, CurrentGame.currentStageProps.difficulty);
     }
