@@ -26,6 +26,18 @@ public abstract class GameTest : IDisposable
         Assert.True(EngineHost.Errors.Count == 0, string.Join("\n", EngineHost.Errors));
     }
 
+    /// <summary>A new player's way into the first level: Play, the info panel closed, the tutorial planet, T1.</summary>
+    protected static void PlayFirstStage()
+    {
+        Click("PlayButton");
+        Click("CloseButton");
+        Wait(1);
+        Click("Tutorial");
+        Wait(1.5f);
+        Click("T1");
+        Click("PlayStageButton");
+    }
+
     protected static void Wait(float seconds)
     {
         EngineHost.Advance(seconds);

@@ -75,13 +75,7 @@ public class LevelTests : GameTest
     {
         var log = new StringWriter();
         EngineHost.Log = log;
-        Click("PlayButton");
-        Click("CloseButton");
-        Wait(1);
-        Click("Tutorial");
-        Wait(1.5f);
-        Click("T1");
-        Click("PlayStageButton");
+        PlayFirstStage();
         Wait(1.2f);
         Assert.Equal(new[] { "Cannon", "Laser" }, new[] { Text("0"), Text("1") }.OrderBy(t => t));
         Assert.False(Active("UnitSelectMenu"));

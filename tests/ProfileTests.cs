@@ -244,13 +244,7 @@ public class ProfileTests : GameTest
     [Fact]
     public void ALevelSavesToTheCloudEvery300SecondsWhileSignedIn()
     {
-        Click("PlayButton");
-        Click("CloseButton");
-        Wait(1);
-        Click("Tutorial");
-        Wait(1.5f);
-        Click("T1");
-        Click("PlayStageButton");
+        PlayFirstStage();
         GooglePlaySavedGamesManager cloud = GooglePlaySavedGamesManager.Instance;
         Wait(290);
         cloud.LoadAvailableSavedGames();
