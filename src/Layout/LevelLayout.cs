@@ -157,7 +157,7 @@ public static class LevelLayout
     {
         UpgradeMenuItem item = Layout.Child<UpgradeMenuItem>(null, "UpgradeMenuItem");
         item.Icon = Layout.Child<Image>(item.gameObject, "Icon").gameObject;
-        item.ItemCount = Layout.Label(item.gameObject, "ItemCount", "0");
+        item.ItemCount = item.gameObject.AddComponent<Text>();
         item.disabledIndicator = Layout.Child<Image>(item.gameObject, "Locked");
         Layout.Button(item.gameObject, "PowerUpsStoreButton", "+", item.OpenPowerUpsStore);
         return item.gameObject;
