@@ -150,6 +150,9 @@ public class MenuAndPlanetTests : GameTest
         Assert.Equal(new[] { "+1", "+1", "+1", "+100", "+200" }, Rewards());
         Assert.False(Commands.Find("PlayStageButton").GetComponent<Button>().interactable);
 
+        Click("UpgradeButton");
+        Assert.True(Commands.Find("Tab_Weapons").GetComponent<Toggle>().isOn);
+        Click("CloseStoreButton");
         Click("NormalToggle");
         Click("PlayStageButton");
         Assert.Equal("Scene_Main_Level", EngineHost.ActiveScene);
