@@ -15,8 +15,6 @@ public class DeathSystem : MonoBehaviour, IReset
     private int currentHitPoints;
     private bool isDead;
 
-    public int HitPoints { get { return currentHitPoints; } }
-
     void Awake()
     {
         currentHitPoints = hitPoints;

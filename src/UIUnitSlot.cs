@@ -26,8 +26,6 @@ public class UIUnitSlot : MonoBehaviour, IPointerClickHandler, IReset
     private bool started;
     private readonly List<GameObject> powerUpObjects = new List<GameObject>();
 
-    public string UnitName { get { return unitName; } }
-
     void OnEnable()
     {
         GameManager.letTheGameBegin += HandleletTheGameBegin;

@@ -18,8 +18,6 @@ public class UpgradableUnit : MonoBehaviour, IReset
     private int rateMultiplier = 1;
     private bool shielded;
 
-    public bool IsShielded { get { return shielded; } }
-
     void OnEnable()
     {
         GameManager.levelFailed += HandlelevelFailed;

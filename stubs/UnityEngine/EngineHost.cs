@@ -464,7 +464,6 @@ namespace UnityEngine
             if (pendingScene != null) LoadPendingScene();
             frame++;
             Time.unscaledDeltaTime = FrameTime;
-            Time.unscaledTime += FrameTime;
             Time.deltaTime = FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
 
@@ -534,7 +533,7 @@ namespace UnityEngine
             ActiveScene = "";
             QuitRequested = false;
             Errors.Clear();
-            Time.time = Time.unscaledTime = 0;
+            Time.time = 0;
             Time.timeScale = 1;
             PlayerPrefs.Reload();
             foreach (Type t in typeof(EngineHost).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))

@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public RigidbodyInterpolation interpolation;
-        public bool isKinematic;
 
         public Quaternion rotation
         {
@@ -26,7 +25,6 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public bool isKinematic;
     }
 
     public abstract class Collider : Component
