@@ -178,12 +178,6 @@ public class LTDescr
         return this;
     }
 
-    public LTDescr setDelay(float delay)
-    {
-        passed = -delay;
-        return this;
-    }
-
     public LTDescr setOnComplete(Action onComplete)
     {
         this.onComplete = onComplete;
@@ -219,10 +213,6 @@ public class LTDescr
     internal bool Advance(float dt)
     {
         passed += dt;
-        if (passed < 0f)
-        {
-            return false; // still in its delay
-        }
         if (!started)
         {
             started = true;
