@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Holds an object's hit points and its death: once, the object's pre-death hook runs and it goes back to
-/// the pool. A dying enemy counts as killed and, in survival, gives its XP.
+/// the pool. A dying enemy counts as killed, in survival gives its XP, and drops its pickup where it dies
+/// (none when dropValue is 0; for a good, dropGoodName is the store good's name).
 /// </summary>
 public class DeathSystem : MonoBehaviour, IReset
 {
@@ -11,6 +12,9 @@ public class DeathSystem : MonoBehaviour, IReset
 
     public int hitPoints = 10;
     public int xpValue = 5;
+    public ResourceManager.ResourceType dropType = ResourceManager.ResourceType.Coin;
+    public int dropValue;
+    public string dropGoodName;
 
     private int currentHitPoints;
     private bool isDead;
@@ -52,6 +56,12 @@ public class DeathSystem : MonoBehaviour, IReset
             if (CurrentGame.currentGameType == GameManager.GameType.Survival)
             {
                 SurvivalModeManager.Instance.AddXpToBuffer(xpValue);
+            }
+            if (dropValue > 0)
+            {
+                PickUp pickup = Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.PickUp, "PickUp" + dropType).GetComponent<PickUp>();
+                pickup.VGName = dropGoodName;
+                pickup.Initialize(dropValue, 10, transform.position);
             }
         }
         Singleton<GeneralPool>.Instance.returnItemToPool(gameObject);

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Soomla.Store;
+using Soomla.Store.norlavia;
 
 /// <summary>
 /// Holds the one save: loaded at boot from a file in the data folder and written back on every change.
@@ -46,11 +47,23 @@ public class GameDataManager : Singleton<GameDataManager>, IInitCallBack
 
     public void Init(Action callBack)
     {
+        if (!File.Exists(SavePath))
+        {
+            // A new save's starting goods reach the store once it is up.
+            StoreInfoLocal.storeInfoLocalInitComplete += HandlestoreInfoLocalInitComplete;
+        }
         save = File.Exists(SavePath) ? (SaveData)Deserialize(File.ReadAllBytes(SavePath)) : new SaveData();
         AddMissingStats();
         Save();
         SplashScreen.UnRegisterSingleton(gameObject);
         callBack();
+    }
+
+    private void HandlestoreInfoLocalInitComplete()
+    {
+        StoreInfoLocal.storeInfoLocalInitComplete -= HandlestoreInfoLocalInitComplete;
+        if (gameSaveUpdated != null)
+            gameSaveUpdated();
     }
 
     /// <summary>

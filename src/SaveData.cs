@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Soomla.Store.norlavia;
 
 /// <summary>
 /// Everything the game keeps for a player: progress through the campaign, store balances, stats and
@@ -28,7 +29,8 @@ public class SaveData
     /// <summary>Entries are "stageID:difficulty".</summary>
     public List<string> completedStages = new List<string>();
     public List<CurrencyData> currencies = new List<CurrencyData>();
-    public List<VirtualItemData> virtualItems = new List<VirtualItemData>();
+    /// <summary>A new player starts with three meteor strikes.</summary>
+    public List<VirtualItemData> virtualItems = new List<VirtualItemData> { new VirtualItemData { soomlaVirtualItemID = StoreAssets.METEOR_STRIKE_ID, balance = 3 } };
     public List<GameStat> stats = new List<GameStat>();
     public Dictionary<string, UpgradeChain.UnitUpgradeLevel> unitUpgradeLevels = new Dictionary<string, UpgradeChain.UnitUpgradeLevel>();
     public List<string> rewardNotificationIDs = new List<string>();

@@ -54,12 +54,11 @@ public class LevelTests : GameTest
         Assert.True(EngineHost.RunUntil(() => Texts().Contains("Message: Warning! MotherShip Approaching!"), 20));
         Assert.Equal(7, Progress().value);
 
-        StoreInventory.GiveItem(StoreAssets.METEOR_STRIKE_ID, 1);
         GameObject target = Enemies().First();
         Click("MeteorStrikeButton");
         Assert.Equal(0, Time.timeScale);
         Click("ConfirmButton");
-        Assert.Equal("0", Text("MeteorStrikes"));
+        Assert.Equal("2", Text("MeteorStrikes"));
         Assert.Equal(1, GameStatistics.Instance.GetStatValue("STAT_METEOR_STRIKES_CALLED"));
         Assert.True(EngineHost.RunUntil(() => !target.activeSelf, 3));
 
@@ -77,6 +76,7 @@ public class LevelTests : GameTest
         EngineHost.Log = log;
         PlayFirstStage();
         Wait(1.2f);
+        Assert.Equal(new[] { "60", "80" }, new[] { Text("Crystals"), Text("Power") });
         Assert.Equal(new[] { "Cannon", "Laser" }, new[] { Text("0"), Text("1") }.OrderBy(t => t));
         Assert.False(Active("UnitSelectMenu"));
         Assert.True(EngineHost.RunUntil(() => Active("LevelWonMenu"), 30));
@@ -224,6 +224,7 @@ public class LevelTests : GameTest
     public void MeteorStrikeRefusesWithoutStrikesOrEnemiesAndCoolsDown()
     {
         Play("A1");
+        StoreInventory.TakeItem(StoreAssets.METEOR_STRIKE_ID, 3);
         Click("MeteorStrikeButton");
         Click("ConfirmButton");
         Assert.Contains("Message: No Meteor Strikes left! Get more in the store.", Texts());
@@ -257,25 +258,37 @@ public class LevelTests : GameTest
         Play("T2");
         Click("StartButton");
         Assert.False(Active("MeteorStrikeButton"));
-        Assert.True(EngineHost.RunUntil(() => Active("MeteorStrikeButton"), 12));
-        Assert.Equal(4, Progress().value);
+        Assert.True(EngineHost.RunUntil(() => Active("MeteorStrikeButton"), 15));
+        Assert.Equal(8, Progress().value);
         Assert.True(Commands.Find("TutorialHandClick").transform.parent == Commands.Find("MeteorStrikeButton").transform);
+        Assert.Equal("3", Text("MeteorStrikes"));
+        Click("MeteorStrikeButton");
+        Click("ConfirmButton");
+        GameObject meteor = Commands.Find("Meteor");
+        Assert.True(EngineHost.RunUntil(() => !meteor.activeSelf, 3));
+        Assert.False(Active("LevelWonMenu"));
     }
 
     [Fact]
-    public void ResourcesClampAtZeroAndCoinPickupsGoToTheStore()
+    public void ResourcesClampAtZeroAndEnemiesDropCoinsAndGoods()
     {
         Play("A1");
         ResourceManager.Instance.DecreaseCrystals(500);
         ResourceManager.Instance.DecreasePower(101);
         Assert.Equal(new[] { 0, 0 }, new[] { ResourceManager.Instance.CP, ResourceManager.Instance.PP });
-        GameObject coin = GeneralPool.Instance.getItemFromPool(Tags.GameTags.PickUp, "PickUpCoin");
-        coin.GetComponent<PickUp>().Initialize(25, 10, Vector3.zero);
+        Click("StartButton");
+        Assert.True(EngineHost.RunUntil(() => Enemies().Length > 0, 6));
+        Enemies().First().GetComponent<DeathSystem>().Die();
+        GameObject coin = Commands.Find("PickUpCoin");
         Commands.Enter("PickUpCoin");
         Wait(0.6f);
-        Assert.Equal(25, StoreInventory.GetItemBalance(StoreAssets.COINS_ITEM_ID));
-        Assert.Equal(25, GameStatistics.Instance.GetStatValue("STAT_COINS_COLLECTED"));
+        Assert.Equal(5, StoreInventory.GetItemBalance(StoreAssets.COINS_ITEM_ID));
+        Assert.Equal(5, GameStatistics.Instance.GetStatValue("STAT_COINS_COLLECTED"));
         Assert.False(coin.activeSelf);
+        GeneralPool.Instance.getItemFromPool(Tags.GameTags.Enemy, "MotherShip").GetComponent<DeathSystem>().Die();
+        Commands.Enter("PickUpVirtualGood");
+        Wait(0.6f);
+        Assert.Equal(1, StoreInventory.GetItemBalance(StoreAssets.DOUBLE_DAMAGE_ID));
     }
 
     [Fact]

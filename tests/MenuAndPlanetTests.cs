@@ -65,7 +65,9 @@ public class MenuAndPlanetTests : GameTest
         Wait(0.1f);
         Assert.Equal("1. Tutorial", Text("HeadingText"));
 
-        Assert.True(Commands.Find("Tutorial").GetComponent<Planet>().PlanetOrbit.GetComponent<LineRenderer>().positionCount > 2);
+        Planet tutorial = Commands.Find("Tutorial").GetComponent<Planet>();
+        LineRenderer ring = tutorial.PlanetOrbit.GetComponent<LineRenderer>();
+        Assert.Contains(Enumerable.Range(0, ring.positionCount), i => Vector3.Distance(ring.transform.TransformPoint(ring.GetPosition(i)), tutorial.transform.position) < 0.01f);
 
         Click("SystemBackButton");
         Click("SystemSelectBackButton");

@@ -46,7 +46,7 @@ public class StoreTests : GameTest
         Click("Tab_PowerUps");
         Click("Buy_meteor_strike");
         Assert.Contains("Message: Not enough coins!", Commands.Texts());
-        Assert.Equal("0", Text("Count_meteor_strike"));
+        Assert.Equal("3", Text("Count_meteor_strike"));
         Assert.Equal(500, Coins());
         Assert.Equal(0, GameStatistics.Instance.GetStatValue("STAT_COINS_SPENT"));
 

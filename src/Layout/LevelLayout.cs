@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Soomla.Store.norlavia;
 
 /// <summary>
 /// The main level scene (HUD, weapon slot columns, spawners, resource modules, camera) and its pooled
@@ -36,7 +37,7 @@ public static class LevelLayout
         {
             Layout.Prefab("Enemy/" + enemy.Key, () => Enemy(enemy.Key, enemy.Value));
         }
-        foreach (ResourceManager.ResourceType type in new[] { ResourceManager.ResourceType.Crystal, ResourceManager.ResourceType.Power, ResourceManager.ResourceType.Coin })
+        foreach (ResourceManager.ResourceType type in (ResourceManager.ResourceType[])System.Enum.GetValues(typeof(ResourceManager.ResourceType)))
         {
             Layout.Prefab("PickUp/PickUp" + type, () => PickUp(type));
         }
@@ -55,6 +56,7 @@ public static class LevelLayout
         ui.crystalText = Counter(canvas, "Crystals", ResourceManager.ResourceType.Crystal).AddComponent<Text>();
         ui.powerText = Counter(canvas, "Power", ResourceManager.ResourceType.Power).AddComponent<Text>();
         Counter(canvas, "Coins", ResourceManager.ResourceType.Coin);
+        Counter(canvas, "Goods", ResourceManager.ResourceType.VirtualGood);
         ui.FXTextCrystalPosObj = (RectTransform)ui.crystalText.transform;
         ui.FXTextPowerPosObj = (RectTransform)ui.powerText.transform;
         ui.MeteorStrikeObj = Layout.Button(canvas, "MeteorStrikeButton", "Meteor Strike", ui.CallMeteorStrike).gameObject;
@@ -175,13 +177,19 @@ public static class LevelLayout
         ObjectData data = Layout.Child<ObjectData>(null, name);
         data.Unit = data.gameObject;
         data.gameObject.AddComponent<CircleCollider2D>().isTrigger = true;
-        data.gameObject.AddComponent<DeathSystem>().hitPoints = hitPoints;
+        DeathSystem death = data.gameObject.AddComponent<DeathSystem>();
+        death.hitPoints = hitPoints;
+        death.dropValue = 5;
         return data.gameObject;
     }
 
     static GameObject MotherShip()
     {
         GameObject ship = Enemy("MotherShip", 60);
+        DeathSystem death = ship.GetComponent<DeathSystem>();
+        death.dropType = ResourceManager.ResourceType.VirtualGood;
+        death.dropValue = 1;
+        death.dropGoodName = StoreAssets.NameConstants.DoubleDamageUPG.ToString();
         ship.AddComponent<MotherShip>().Lights = Layout.Child<tk2dSprite>(ship, "Lights");
         return ship;
     }

@@ -71,6 +71,8 @@ public static class PlanetaryLayout
 
         OrbitRenderer orbit = Layout.Child<OrbitRenderer>(root, "Orbit");
         orbit.gameObject.AddComponent<LineRenderer>();
+        // The ring is drawn in its local x-y plane; turned flat so it lies in the planets' x-z plane.
+        orbit.transform.localRotation = Quaternion.Euler(90, 0, 0);
         orbit.OrbitRadius = 40;
         orbit.segments = 36;
         planet.PlanetOrbit = orbit.gameObject;

@@ -19,7 +19,6 @@ public static class SplashLayout
         Manager<GeneralPool>();
         Manager<UISystem>();
         Manager<UITutorialSystem>();
-        Manager<LevelLoader>();
         Manager<GameDifficultyManager>();
         Manager<VELTEREL_AdManager>();
         Layout.Child<MyUniverse>(null, "MyUniverse").systems = new List<NORLAVIA_PlanetarySystem>();
@@ -48,6 +47,8 @@ public static class SplashLayout
             Manager<VELTEREL_TwitterManager>(),
             Manager<VELTEREL_IOS_GameCenterManager>()
         }.ConvertAll(c => c.gameObject);
+        // Last, so every manager has set up the loaded scene before afterLevelLoad is raised.
+        Manager<LevelLoader>();
     }
 
     static T Manager<T>() where T : Component
