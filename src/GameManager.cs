@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -102,7 +103,7 @@ public class GameManager : Singleton<GameManager>
             levelFailed(reason);
         if (CurrentGame.currentGameType == GameType.Survival)
         {
-            Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "SM_LevelEndMenu");
+            StartCoroutine(OpenSurvivalEndMenu());
         }
         else
         {
@@ -113,6 +114,16 @@ public class GameManager : Singleton<GameManager>
                 GameStatistics.Instance.LogIncreasingStat(Constants.PlayerStats.STAT_INSANE_LOST_COUNT.ToString(), 1);
             Singleton<LevelLoader>.Instance.LoadLevel(Constants.GameLevels.Scene_Planetary_System, true);
         }
+    }
+
+    /// <summary>
+    /// The survival timer records the best score at its next tick, up to a second after the level failed;
+    /// the end menu opens once it has.
+    /// </summary>
+    IEnumerator OpenSurvivalEndMenu()
+    {
+        yield return new WaitForSeconds(1f);
+        Singleton<GeneralPool>.Instance.getItemFromPool(Tags.GameTags.UI, "SM_LevelEndMenu");
     }
 
     public void OpenSettingMenu()

@@ -25,7 +25,7 @@ public class SurvivalTests : GameTest
     {
         Click("PauseButton");
         Click("QuitButton");
-        Wait(3.5f);
+        Wait(4.5f);
     }
 
     static int Balance(string itemID)
@@ -78,6 +78,7 @@ public class SurvivalTests : GameTest
         QuitSession();
         Assert.Equal(20, session.TotalTimeSurvived);
         Assert.Equal(session.TotalScore.ToString(), Text("TotalScore"));
+        Assert.Equal(session.TotalScore.ToString(), Text("BestScore"));
         Assert.Contains("Message: New Record!", Commands.Texts());
         Assert.Equal(session.TotalScore, GameStatistics.Instance.GetStatValue("STAT_SURVIVAL_HIGH_SCORE_NORMAL"));
         Assert.Equal(20, Balance(StoreAssets.COINS_ITEM_ID));
@@ -153,6 +154,7 @@ public class SurvivalTests : GameTest
         QuitSession();
         Assert.False(SurvivalModeManager.Instance.IsNewBest);
         Assert.DoesNotContain("Message: New Record!", Commands.Texts());
+        Assert.Equal("100000", Text("BestScore"));
         Assert.Equal(100000, GameStatistics.Instance.GetStatValue("STAT_SURVIVAL_HIGH_SCORE_HARD"));
         // 10 coins for 10 seconds, +100 % for double coins and +15 % for Hard, each given once.
         Assert.Equal(10 + 10 + 1, Balance(StoreAssets.COINS_ITEM_ID));
