@@ -544,8 +544,7 @@ public class Line : MonoBehaviour
 				Line.Segment s1 = new Line.Segment (segments [k].Start, midPoint);
 				Line.Segment s2 = new Line.Segment (midPoint, segments [k].End);
 					
-				segments.Remove (segments [k]);
-				segments.Add (s1);
+				segments [k] = s1;
 				segments.Add (s2);
 			}
 			horDisplacement /= 2.0f;
@@ -636,8 +635,10 @@ public class Line : MonoBehaviour
 				if (nextindex == uvFractions.Length) {
 					nextindex = 0;
 				}
-				uv [i * 2] = new Vector2 (uv [i * 2].x, uvFractions [nextindex]);
-				uv [i * 2 + 1] = new Vector2 (uv [i * 2 + 1].x, uvFractions [nextindex]);
+				// Slot 0 is already overwritten when the last point wraps to it, so its old value is used.
+				float nextFraction = (nextindex == 0) ? fraction : uvFractions [nextindex];
+				uv [i * 2] = new Vector2 (uv [i * 2].x, nextFraction);
+				uv [i * 2 + 1] = new Vector2 (uv [i * 2 + 1].x, nextFraction);
 
 				if (i == uvFractions.Length - 1) {
 					uvFractions [i] = fraction;

@@ -5,12 +5,16 @@ public class PersistentObject : MonoBehaviour {
 	private float scaleheight;
 
 	void OnLevelWasLoaded(int level) {
-		// After each load, every object with this tag except the first is destroyed, so the copy
-		// that came with the new scene does not duplicate the kept one.
+		// After each load, every object with this tag except the kept one (the first, while none
+		// is registered) is destroyed, so the copy that came with the new scene does not duplicate it.
 		GameObject[] po = GameObject.FindGameObjectsWithTag(Singleton<GameManager>.Instance.constants.PersistentObjects);
 		if(po.Length>1) {
-			for(int i=1;i<po.Length;i++) {
-				Destroy(po[i]);
+			GameObject kept = Singleton<GameManager>.Instance.constants.persistentObjects;
+			if(kept == null)
+				kept = po[0];
+			for(int i=0;i<po.Length;i++) {
+				if(po[i] != kept)
+					Destroy(po[i]);
 			}
 		}
 	}

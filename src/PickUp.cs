@@ -104,6 +104,9 @@ public class PickUp : MonoBehaviour,IEventSystemHandler,IPointerEnterHandler,  I
 		// happens and the pickup stays collectable.
 		if(!pickedUp && pickedUpItem!=null) 
 		{
+			// A running fade or blink tween would override the alpha forced below; the flight
+			// tween the listener starts comes after this.
+			LeanTween.cancel(gameObject);
 			// The listener decides where the pickup flies to and calls back with that object; the
 			// actual crediting happens only in that callback.
 			pickedUpItem(typeOfPickup,(GameObject destinationObject) => {

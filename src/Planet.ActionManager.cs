@@ -269,7 +269,7 @@ public class Planet : MonoBehaviour, IReset,IInitializeWithParams,IPointerClickH
 		// The label grows in proportion to its distance from the camera, e.g. starting at 10 units
 		// and now at 20 gives twice the start y-scale. It is only applied while startScale.y *
 		// deltaScale is at least 0.4, so it never shrinks below that.
-		deltaScale = startScale.y * (Vector3.Distance(UIHeadingCanvas.transform.position, Camera.main.transform.position)/ startDist);
+		deltaScale = Vector3.Distance(UIHeadingCanvas.transform.position, Camera.main.transform.position)/ startDist;
 
 		if (startScale.y * deltaScale >= 0.4f) {
 			UIHeadingCanvas.transform.localScale = new Vector3 (startScale.x * deltaScale, startScale.y * deltaScale, startScale.z * deltaScale);
@@ -448,9 +448,9 @@ public class Planet : MonoBehaviour, IReset,IInitializeWithParams,IPointerClickH
 	public bool GetPlanetLockStatus () {
 		bool isLocked = true;
 		// planetStages is filled only once the planet shows as captured in
-		// CheckAndNotifyUserAboutLevels. The planet counts as locked only if every stage is
-		// locked; an empty list returns true.
-		for (int i = 0; i < planetStages.Count; i++) {
+		// CheckAndNotifyUserAboutLevels, so a planet not yet captured counts as locked. The planet
+		// counts as locked only if every stage is locked; an empty list returns true.
+		for (int i = 0; planetStages != null && i < planetStages.Count; i++) {
 			if(!Singleton<GameDataManager>.Instance.GetLockStatusOfStage(planetStages[i])) {
 				isLocked = false;
 				break;

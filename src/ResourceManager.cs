@@ -16,6 +16,8 @@ public class ResourceManager : Singleton<ResourceManager>
     private int totalCoins;
     private int totalCrystals;
     private int totalPower;
+    // Set while a save's balances are put back; those moves are neither collected nor spent.
+    private bool restoringSave;
 
     // Events
     public static event UpdateResources updateResources;
@@ -169,6 +171,7 @@ public class ResourceManager : Singleton<ResourceManager>
 
         var currencyDataList = GameDataManager.Instance.GetAllCurrencyData();
 
+        restoringSave = true;
 
         for (int i = 0; i < currencyDataList.Count; i++)
         {
@@ -190,6 +193,7 @@ public class ResourceManager : Singleton<ResourceManager>
           
 
         }
+        restoringSave = false;
 
         var goods = StoreInfoLocal.Instance.virtualGoods;
 
@@ -238,11 +242,11 @@ public class ResourceManager : Singleton<ResourceManager>
                 UpdateCoins(balance);
 
                 // Only gains count toward totalCoins. Spending is logged as a positive amount, so
-                // a change of -30 logs 30 under STAT_COINS_SPENT.
-                if (amountAdded > 0){
+                // a change of -30 logs 30 under STAT_COINS_SPENT. A restored balance logs neither.
+                if (!restoringSave && amountAdded > 0){
                     totalCoins += amountAdded;
                     LogGameStat("STAT_COINS_COLLECTED", amountAdded);
-                }else{
+                }else if (!restoringSave){
                     LogGameStat("STAT_COINS_SPENT", Mathf.Abs(amountAdded));
                 }
 

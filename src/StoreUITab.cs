@@ -22,6 +22,11 @@ public class StoreUITab : MonoBehaviour , IPointerClickHandler  {
 		StoreUI.storeTabOpened += HandlestoreTabOpened;
 	}
 
+	void OnDestroy()
+	{
+		StoreUI.storeTabOpened -= HandlestoreTabOpened;
+	}
+
 	void HandlestoreTabOpened (StoreUI.StoreTabs tabType, bool isDefaultSubTab)
 	{
 		if (tabType == StoreUI.StoreTabs.Store) {

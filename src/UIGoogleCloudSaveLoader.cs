@@ -30,6 +30,8 @@ public class UIGoogleCloudSaveLoader : MonoBehaviour {
 		UIGoogleCloudSaveItem.saveItemDeleted -= HandlesaveItemDeleted;
 		VELTEREL_CloudSaveManager.cloudSaveSuccessful -= HandlecloudSaveSuccessful;
 		VELTEREL_CloudSaveManager.latestSavesLoaded -= HandlelatestSavesLoaded;
+		GooglePlaySavedGamesManager.ActionGameSaveResult -= HandleActionGameSaveResult;
+		GooglePlaySavedGamesManager.ActionGameSaveLoaded -= HandleActionGameSaveLoaded;
 	}
 
 	private void HandlelatestSavesLoaded ()

@@ -21,8 +21,10 @@ public class UpgradeMenuItem : MonoBehaviour
 	void OnEnable()
 	{
 		// Subscribed here and removed in OnDisable, so only an enabled icon reacts to store
-		// balance changes.
+		// balance changes. An icon already initialized reads its count back at once.
 		Soomla.Store.norlavia.StoreInfoLocal.virtualGoodBalanceUpdated += onGoodBalanceChanged;
+		if (itemID != null)
+			CheckForLock();
 	}
 
 	void OnDisable()

@@ -165,6 +165,7 @@ public class VELTEREL_CloudSaveManager : Singleton<VELTEREL_CloudSaveManager>, I
     object DeserializeSaveData(byte[] byteData)
     {
         BinaryFormatter bf = new BinaryFormatter();
+        bf.Binder = new SaveDataBinder();
         using (MemoryStream ms = new MemoryStream(byteData))
         {
             object obj = bf.Deserialize(ms);
@@ -189,7 +190,7 @@ public class VELTEREL_CloudSaveManager : Singleton<VELTEREL_CloudSaveManager>, I
 
     string GetFormattedTime()
     {
-        string currTime = System.DateTime.Now.ToString("MMMdddyyyyHHmms");
+        string currTime = System.DateTime.Now.ToString("MMMddyyyyHHmms");
 
         return currTime;
     }
@@ -252,4 +253,26 @@ public class VELTEREL_CloudSaveManager : Singleton<VELTEREL_CloudSaveManager>, I
     }
     #endregion
 
+    /// <summary>
+    /// A snapshot's bytes come from the cloud: only the types a SaveData is made of are read back.
+    /// </summary>
+    class SaveDataBinder : System.Runtime.Serialization.SerializationBinder
+    {
+        static readonly HashSet<System.Type> saveTypes = new HashSet<System.Type>
+        {
+            typeof(SaveData), typeof(SaveData.CurrencyData), typeof(SaveData.VirtualItemData), typeof(GameStat),
+            typeof(UpgradeChain.UnitUpgradeLevel), typeof(List<string>), typeof(List<SaveData.CurrencyData>),
+            typeof(List<SaveData.VirtualItemData>), typeof(List<GameStat>),
+            typeof(Dictionary<string, UpgradeChain.UnitUpgradeLevel>), typeof(KeyValuePair<string, UpgradeChain.UnitUpgradeLevel>),
+            System.Type.GetType("System.Collections.Generic.GenericEqualityComparer`1[System.String]")
+        };
+
+        public override System.Type BindToType(string assemblyName, string typeName)
+        {
+            System.Type type = System.Type.GetType(typeName + ", " + assemblyName);
+            if (!saveTypes.Contains(type))
+                throw new System.Runtime.Serialization.SerializationException("Not part of a save: " + typeName);
+            return type;
+        }
+    }
 }

@@ -49,6 +49,8 @@ public class VELTEREL_Notifications : Singleton<VELTEREL_Notifications>, IInitCa
                 if(uniqueRewardIds.Contains(uniqueRewardID))
                 {
                     Debug.Log("Duplicate reward");
+                    // a reward read before the ID is not kept either
+                    rewardsFromNotif.Clear();
                     return;
                 }
             }
@@ -60,7 +62,10 @@ public class VELTEREL_Notifications : Singleton<VELTEREL_Notifications>, IInitCa
                     string[] rewardInfoSplit = rewardInfo.Split(rewardSep,StringSplitOptions.None);
                     if(rewardInfoSplit.Length == 2)
                     {
-                        rewardsFromNotif.Add(rewardInfoSplit[0],int.Parse(rewardInfoSplit[1]));
+                        // rewards of the same item from two notifications add up
+                        int pending;
+                        rewardsFromNotif.TryGetValue(rewardInfoSplit[0], out pending);
+                        rewardsFromNotif[rewardInfoSplit[0]] = pending + int.Parse(rewardInfoSplit[1]);
                     }
                 }
             }           

@@ -31,8 +31,8 @@ public class VELTEREL_Utilities
 	public static List<T> GetRandomUniqueValues<T>(int minRange, int maxRange, List<T> valuesPool)
 	{
 		// Returns maxRange distinct entries and reorders valuesPool in place. Returns null when
-		// maxRange exceeds the pool size.
-		if(maxRange <= valuesPool.Count)
+		// maxRange exceeds the pool size from minRange up.
+		if(maxRange <= valuesPool.Count - minRange)
 		{
 			List<T> randomValues = new List<T>();
 			int upperbound = valuesPool.Count - 1;
@@ -84,8 +84,9 @@ public class VELTEREL_Utilities
 		float angle = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg;
 		
 		// Atan2 measures from +x; subtracting 90 aims the object's local up axis at the target.
-		// Example: a target straight to the right gives 0, then -90.
-		angle = angle - 90 - obj.transform.rotation.eulerAngles.z;
+		// Example: a target straight to the right gives 0, then -90. The tween sets this angle
+		// outright, whatever the current rotation.
+		angle = angle - 90;
 		
 		Vector3 rot = new Vector3(0, 0, angle);
 		
@@ -117,11 +118,10 @@ public class VELTEREL_Utilities
 	
 	public static bool GetChance(int chance)
 	{
-		// x is 0–100 inclusive, so 101 outcomes: a chance of 100 always succeeds and a chance of 0
-		// succeeds when x is 0.
-		int x = UnityEngine.Random.Range(0, 101);
+		// x is 0–99, so 100 outcomes: a chance of 100 always succeeds and a chance of 0 never does.
+		int x = UnityEngine.Random.Range(0, 100);
 		
-		if(x <= chance)
+		if(x < chance)
 			return true;
 		else 
 			return false;

@@ -48,6 +48,9 @@ public class XPBarScript : MonoBehaviour
 	
 	void HandleupdateXPPoints()
 	{
+		// A fill still running from an earlier update is dropped; this one takes over from the bar's value.
+		LeanTween.cancel(gameObject);
+
 		// Take a back up of the new values
 		newCurrXPBuffer = ProgressionManager.Instance.CurrLevelXP;
 		

@@ -27,6 +27,10 @@ public class XPLevelHelper
 
 	public static int GetLevelForXP(int XP)
 	{
+		// Below the first level's XP, h is negative and the roots below have no real value.
+		if (XP < xpConst)
+			return 0;
+
 		// Integer division truncates before negation. Example: XP 130 gives p = -5.
 		p = -(XP / xpConst);
 

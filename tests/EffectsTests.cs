@@ -122,6 +122,14 @@ public class EffectsTests : GameTest
         Assert.Equal(4f, vertices[vertices.Length - 1].y, 3);
         Assert.Equal(-0.1f, vertices[0].x, 4);
         Assert.Equal(0.1f, vertices[vertices.Length - 1].x, 4);
+        // Each round splits every segment once: a point sits between the two it split, off by at
+        // most that round's sideways move (2, halved each round).
+        float[] x = Enumerable.Range(0, 65).Select(m => (vertices[2 * m].x + vertices[2 * m + 1].x) / 2).ToArray();
+        for (int step = 32, round = 0; step >= 1; step /= 2, round++)
+        {
+            for (int m = step; m < 64; m += 2 * step)
+                Assert.InRange(System.Math.Abs(x[m] - (x[m - step] + x[m + step]) / 2), 0f, 2f / (1 << round) + 1e-4f);
+        }
         Wait(1.1f);
         Assert.Equal(4, line.GetComponent<MeshFilter>().mesh.vertices.Length);
         Assert.Equal(new Vector3(100, 100, 0), parent.transform.localPosition);

@@ -114,6 +114,20 @@ public class HelpersTests : GameTest
     }
 
     [Fact]
+    public void LookAt2DTurnsAnAlreadyTurnedObjectUpTowardsTheTarget()
+    {
+        GameObject turret = new GameObject("Turret");
+        turret.transform.rotation = Quaternion.Euler(0, 0, 30);
+        GameObject target = new GameObject("Target");
+        target.transform.position = new Vector3(5, 0, 0);
+        bool done = false;
+        VELTEREL_Utilities.LookAt2D(turret, target, 0.5f, () => done = true);
+        Wait(0.6f);
+        Assert.True(done);
+        Assert.Equal(1f, turret.transform.up.x, 3);
+    }
+
+    [Fact]
     public void ScaledScreenPositionFollowsTheMatchedSide()
     {
         CanvasScaler scaler = new GameObject("Scaler").AddComponent<CanvasScaler>();

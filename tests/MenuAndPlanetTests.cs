@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Soomla.Store;
 using Soomla.Store.norlavia;
@@ -200,6 +201,7 @@ public class MenuAndPlanetTests : GameTest
         CompleteStage("T2");
         OpenHelios();
         Assert.Equal(new[] { "Capture", "Unlock", "Unlock" }, Statuses());
+        Assert.True(Commands.Find("Athena").GetComponent<Planet>().GetPlanetLockStatus());
         GameDataManager.Instance.SetPlanetCaptureStatus(true, "Athena");
         GameDataManager.Instance.SetPlanetCaptureStatus(true, "Shiva");
         string[][] expected =
@@ -217,6 +219,17 @@ public class MenuAndPlanetTests : GameTest
             Wait(0.1f);
             Assert.Equal(expected[i], Statuses());
         }
+
+        // The heading keeps its start scale, times how far the camera has moved off it.
+        Planet shiva = Commands.Find("Shiva").GetComponent<Planet>();
+        float[] scales = new[] { 1f, 2f }.Select(start =>
+        {
+            shiva.UIHeadingCanvas.transform.localScale = Vector3.one * start;
+            shiva.Initialize(new Dictionary<string, object> { { "planetClass", shiva.planetClass } });
+            EngineHost.Frame();
+            return shiva.UIHeadingCanvas.transform.localScale.y;
+        }).ToArray();
+        Assert.Equal(2 * scales[0], scales[1], 3);
     }
 
     [Fact]

@@ -147,6 +147,8 @@ public class ProfileTests : GameTest
         Click("ConfirmButton");
         Assert.Equal("Load Complete!", Text("Message"));
         Assert.Equal(500, StoreInventory.GetItemBalance(Coins));
+        Assert.Equal(500, GameStatistics.Instance.GetStatValue("STAT_COINS_COLLECTED"));
+        Assert.Equal(0, GameStatistics.Instance.GetStatValue("STAT_COINS_SPENT"));
         Click("OkButton");
 
         StoreInventory.GiveItem(Coins, 50);

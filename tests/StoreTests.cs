@@ -1,3 +1,5 @@
+using System;
+using System.Reflection;
 using Soomla.Store;
 using Soomla.Store.norlavia;
 using UnityEngine.UI;
@@ -103,5 +105,14 @@ public class StoreTests : GameTest
         Click("StoreButton");
         Assert.True(IsOn("Tab_CoinPacks"));
         Assert.False(IsOn("Tab_Scanners"));
+
+        // The tabs of a store gone with its scene are no longer told of opened tabs.
+        Func<int> handlers = () => ((Delegate)typeof(StoreUI).GetField("storeTabOpened", BindingFlags.NonPublic | BindingFlags.Static)
+            .GetValue(null)).GetInvocationList().Length;
+        int tabs = handlers();
+        LevelLoader.Instance.LoadLevel(Constants.GameLevels.Scene_Main_Menu, false);
+        Wait(0.1f);
+        Click("StoreButton");
+        Assert.Equal(tabs, handlers());
     }
 }

@@ -102,9 +102,9 @@ namespace Soomla.Store.norlavia
             UpdateAllGoodsBalances();
             InitItems();
 
-            // Throws if nothing is subscribed, because the event is not null-checked. Also,
             // initialized is set to true only after listeners run.
-            storeInfoLocalInitComplete();
+            if (storeInfoLocalInitComplete != null)
+                storeInfoLocalInitComplete();
             initialized = true;
             InitComplete();
         }
