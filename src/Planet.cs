@@ -169,9 +169,9 @@ public class Planet : MonoBehaviour, IReset,IInitializeWithParams,IPointerClickH
 		}
 	}
 	
-	void HandleplanetEntered (GameObject planet)
+	void HandleplanetEntered (GameObject planetObject)
 	{
-		if(planet == gameObject){
+		if(planetObject == gameObject){
 			PlaySoundEffect();
 			isSelected = true;
 		}
@@ -301,14 +301,12 @@ public class Planet : MonoBehaviour, IReset,IInitializeWithParams,IPointerClickH
 	/// is unfinished on Normal, otherwise complete.
 	/// </summary>
 	void CheckAndNotifyUserAboutLevels () {
-		// The value comes from GetPlanetUnLockStatus; true is treated as unlocked, despite the
-		// variable name.
-		bool isPlanetLocked = Singleton<GameDataManager>.Instance.GetPlanetUnLockStatus(planetID);
+		bool isPlanetUnlocked = Singleton<GameDataManager>.Instance.GetPlanetUnLockStatus(planetID);
 		bool isPlanetCaptured = Singleton<GameDataManager>.Instance.GetPlanetCaptureStatus (planetID);
 		// Clears the old status first so a complete planet ends up with an empty label.
 		SetStatusText (string.Empty, string.Empty, Color.white);
 		// Check if the planet is unlocked
-		if (isPlanetLocked) {
+		if (isPlanetUnlocked) {
 			// Check if the planet is captured
 			if (!isPlanetCaptured) {
 				SetStatusText ("Capture", "flag", Color.cyan);
