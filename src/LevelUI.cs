@@ -240,21 +240,21 @@ public class LevelUI : MonoBehaviour
     {
         if (resType == ResourceManager.ResourceType.Crystal)
         {
-            int isNext = Singleton<ResourceManager>.Instance.CP;
+            int newCP = Singleton<ResourceManager>.Instance.CP;
 
             // Cancels the running tween so two counters never write the same label; the new one
             // starts from the previous target, not the value on screen mid-tween.
             LeanTween.cancel(this.gameObject, crystalsAnimID);
-            crystalsAnimID = LeanTween.value(gameObject, UpdateCrystalText, currentCP, isNext, updateTime).id;
-            currentCP = isNext;
+            crystalsAnimID = LeanTween.value(gameObject, UpdateCrystalText, currentCP, newCP, updateTime).id;
+            currentCP = newCP;
         }
         else if (resType == ResourceManager.ResourceType.Power)
         {
-            int isNext = Singleton<ResourceManager>.Instance.PP;
+            int newPP = Singleton<ResourceManager>.Instance.PP;
 
             LeanTween.cancel(this.gameObject, powerAnimID);
-            powerAnimID = LeanTween.value(gameObject, UpdatePowerText, currentPP, isNext, updateTime).id;
-            currentPP = isNext;
+            powerAnimID = LeanTween.value(gameObject, UpdatePowerText, currentPP, newPP, updateTime).id;
+            currentPP = newPP;
         }
     }
 
@@ -367,8 +367,7 @@ public class LevelUI : MonoBehaviour
 
     void SM_ShowBonus(int amt)
     {
-        // Subtracts the amount just shown rather than zeroing, so bonuses added between the read
-        // and this call carry to the next cycle.
+        // Subtracts the amount just shown rather than zeroing the buffer.
         sm_bonusBuffer -= amt;
        
         if (sm_bonusBuffer < 0)

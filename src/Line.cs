@@ -492,14 +492,13 @@ public class Line : MonoBehaviour
 	/// <param name="sortLayerName">Sort layer name.</param>
 	/// <param name="sortOrder">Sort order.</param>
 	public void DrawLine (GameObject origin, GameObject tar, int seg = 1, string sortLayerName = "Default", int sortOrder = 2) {
-		// This local Target hides the field; the field is set inside the Vector3 overload.
-		Vector3 Target = tar.transform.position;
-		Vector3 origin1 = origin.transform.position;
+		Vector3 targetPosition = tar.transform.position;
+		Vector3 originPosition = origin.transform.position;
 		
 		TargetObj = tar;
 		OriginObj = origin;
 
-		DrawLine (origin1, Target, seg, sortLayerName, sortOrder);
+		DrawLine (originPosition, targetPosition, seg, sortLayerName, sortOrder);
 		// Keeps the end points on the two objects, refreshed every 0.1 s while updating is set.
 		StartCoroutine (FollowTargetAndOrigin ());
 

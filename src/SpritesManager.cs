@@ -58,10 +58,10 @@ public class SpritesManager : Singleton<SpritesManager>, IInitCallBack
 
     public Sprite GetUIIconFor(string name)
     {
-        Sprite a = allSprites.FirstOrDefault(p => p.name.Equals(name));
-        if (a != null)
+        Sprite icon = allSprites.FirstOrDefault(p => p.name.Equals(name));
+        if (icon != null)
         {
-            return a;
+            return icon;
         }
         return Singleton<GameManager>.Instance.GetEmtptyIcon();
     }

@@ -13,8 +13,8 @@ public class UIGoogleCloudSaveItem : MonoBehaviour
 		public delegate void SaveItemEvent (string saveTitle);
 		public static event SaveItemEvent loadSave;
 
-		public delegate void Event2 (GameObject saveItem);
-		public static event Event2 saveItemDeleted;
+		public delegate void SaveItemObjectEvent (GameObject saveItem);
+		public static event SaveItemObjectEvent saveItemDeleted;
 
 		public Text SaveDetailsText;
 		public Text PlayTimeText;

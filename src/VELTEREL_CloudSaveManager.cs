@@ -10,8 +10,8 @@ using System.Runtime.Serialization.Formatters.Binary;
 public class VELTEREL_CloudSaveManager : Singleton<VELTEREL_CloudSaveManager>, IInitCallBack {
 
     public Texture2D SaveCover;
-    public delegate void Event1(GP_Snapshot snapShot);
-    public static event Event1 cloudSaveSuccessful;
+    public delegate void SnapshotEvent(GP_Snapshot snapShot);
+    public static event SnapshotEvent cloudSaveSuccessful;
     public static string SDSep = "--";
     public static string SDSepIDs = "@@";
     public static event System.Action latestSavesLoaded;
@@ -102,8 +102,8 @@ public class VELTEREL_CloudSaveManager : Singleton<VELTEREL_CloudSaveManager>, I
     public void LoadSnapshotDetailsOverCurrentSave(GP_Snapshot snapShot)
     {
         byte[] data = snapShot.bytes;
-        SaveData unextractedDataFromСalender = (SaveData)DeserializeSaveData(data);
-        Singleton<GameDataManager>.Instance.OverWriteSaveData(unextractedDataFromСalender);
+        SaveData loadedSaveData = (SaveData)DeserializeSaveData(data);
+        Singleton<GameDataManager>.Instance.OverWriteSaveData(loadedSaveData);
         Singleton<UISystem>.Instance.OpenPopUpInfo("Load Complete!");
     }
 
@@ -168,8 +168,7 @@ public class VELTEREL_CloudSaveManager : Singleton<VELTEREL_CloudSaveManager>, I
         bf.Binder = new SaveDataBinder();
         using (MemoryStream ms = new MemoryStream(byteData))
         {
-            object obj = bf.Deserialize(ms);
-            return obj;
+            return bf.Deserialize(ms);
         }
     }
 
@@ -190,9 +189,7 @@ public class VELTEREL_CloudSaveManager : Singleton<VELTEREL_CloudSaveManager>, I
 
     string GetFormattedTime()
     {
-        string currTime = System.DateTime.Now.ToString("MMMddyyyyHHmms");
-
-        return currTime;
+        return System.DateTime.Now.ToString("MMMddyyyyHHmms");
     }
 
     public void OpenCustomCloudSaveUI()

@@ -63,34 +63,34 @@ public class VELTEREL_ObjectivesManager : Singleton<VELTEREL_ObjectivesManager>,
     {      
         if(currentObjectivesDict.Count > 0)
         {
-            KeyValuePair<VELTEREL_Objective ,VELTEREL_ObjectiveTarget> oBject = currentObjectivesDict.SingleOrDefault(kvp=>kvp.Key.AssociatedStatID.Equals(statID));
-            if(!oBject.Equals(default(KeyValuePair< VELTEREL_Objective , VELTEREL_ObjectiveTarget>)))
+            KeyValuePair<VELTEREL_Objective ,VELTEREL_ObjectiveTarget> objectiveEntry = currentObjectivesDict.SingleOrDefault(kvp=>kvp.Key.AssociatedStatID.Equals(statID));
+            if(!objectiveEntry.Equals(default(KeyValuePair< VELTEREL_Objective , VELTEREL_ObjectiveTarget>)))
             {
-                oBject.Value.IncreaseVal(amountAdded);                
-                if(oBject.Value.status == VELTEREL_ObjectiveTarget.ObjectiveStatus.Failed)
+                objectiveEntry.Value.IncreaseVal(amountAdded);                
+                if(objectiveEntry.Value.status == VELTEREL_ObjectiveTarget.ObjectiveStatus.Failed)
                 {
                     isCompleted = false;
-                    if(!oBject.Value.isProcessed)
+                    if(!objectiveEntry.Value.isProcessed)
                     {
                         if(objectiveFailed != null)
                         {
-                            objectiveFailed.Invoke(oBject.Key, oBject.Value);   
+                            objectiveFailed.Invoke(objectiveEntry.Key, objectiveEntry.Value);   
                         }                        
-                        Singleton<UISystem>.Instance.ShowGenericUINotification("<color=red>Objective Failed!</color>\n"+string.Format(oBject.Key.displayString,oBject.Value.maxVal),UISystem.NotificationLocation.Top);
+                        Singleton<UISystem>.Instance.ShowGenericUINotification("<color=red>Objective Failed!</color>\n"+string.Format(objectiveEntry.Key.displayString,objectiveEntry.Value.maxVal),UISystem.NotificationLocation.Top);
                     }
-                    oBject.Value.isProcessed = true;
+                    objectiveEntry.Value.isProcessed = true;
                 }
-                else if(oBject.Value.status == VELTEREL_ObjectiveTarget.ObjectiveStatus.Completed)
+                else if(objectiveEntry.Value.status == VELTEREL_ObjectiveTarget.ObjectiveStatus.Completed)
                 {
-                    if(!oBject.Value.isProcessed)
+                    if(!objectiveEntry.Value.isProcessed)
                     {
                         if(objectiveCompleted != null)
                         {
-                            objectiveCompleted.Invoke(oBject.Key, oBject.Value);  
+                            objectiveCompleted.Invoke(objectiveEntry.Key, objectiveEntry.Value);  
                         }                                                
-                        Singleton<UISystem>.Instance.ShowGenericUINotification("Objective Completed!\n"+string.Format(oBject.Key.displayString,oBject.Value.maxVal),UISystem.NotificationLocation.Top);
+                        Singleton<UISystem>.Instance.ShowGenericUINotification("Objective Completed!\n"+string.Format(objectiveEntry.Key.displayString,objectiveEntry.Value.maxVal),UISystem.NotificationLocation.Top);
                     }
-                    oBject.Value.isProcessed = true;
+                    objectiveEntry.Value.isProcessed = true;
                 }       
             }                        
         }
@@ -103,12 +103,10 @@ public class VELTEREL_ObjectivesManager : Singleton<VELTEREL_ObjectivesManager>,
         {
             currentObjectivesDict.Clear();
             foreach (var item in CurrentGame.currentStageProps.objectivesDict) {                               
-                string key = item.Key;
-                int  value = item.Value;                                     
-                VELTEREL_Objective oBject = GetObjectiveFor(key);
-                if(oBject != null)
+                VELTEREL_Objective objective = GetObjectiveFor(item.Key);
+                if(objective != null)
                 {
-                    currentObjectivesDict.Add(oBject,new VELTEREL_ObjectiveTarget(oBject,0,value));
+                    currentObjectivesDict.Add(objective,new VELTEREL_ObjectiveTarget(objective,0,item.Value));
                 }
             }
             if(objectivesLoaded != null)
@@ -131,12 +129,12 @@ public class VELTEREL_ObjectivesManager : Singleton<VELTEREL_ObjectivesManager>,
 
     void CreateObjective(string id,string associatedStatID, string displayString,VELTEREL_Objective.ObjectiveType objtype)
     {
-        VELTEREL_Objective oBjective = new VELTEREL_Objective();
-        oBjective.ID = id;
-        oBjective.AssociatedStatID = associatedStatID;
-        oBjective.displayString = displayString;
-        oBjective.type = objtype;       
-        objectivesDict.Add(id,oBjective);
+        VELTEREL_Objective objective = new VELTEREL_Objective();
+        objective.ID = id;
+        objective.AssociatedStatID = associatedStatID;
+        objective.displayString = displayString;
+        objective.type = objtype;       
+        objectivesDict.Add(id,objective);
     }   
 
     void ProcessObjectivesStatus()

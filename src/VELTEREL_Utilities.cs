@@ -28,19 +28,19 @@ public class VELTEREL_Utilities
 	}
 	
 	// implimentation of the modern version of Fisher-Yates shuffar
-	public static List<T> GetRandomUniqueValues<T>(int minRange, int maxRange, List<T> valuesPool)
+	public static List<T> GetRandomUniqueValues<T>(int minRange, int count, List<T> valuesPool)
 	{
-		// Returns maxRange distinct entries and reorders valuesPool in place. Returns null when
-		// maxRange exceeds the pool size from minRange up.
-		if(maxRange <= valuesPool.Count - minRange)
+		// Returns count distinct entries and reorders valuesPool in place. Returns null when
+		// count exceeds the pool size from minRange up.
+		if(count <= valuesPool.Count - minRange)
 		{
 			List<T> randomValues = new List<T>();
 			int upperbound = valuesPool.Count - 1;
 			
-			for(int i = 0; i < maxRange; i++)
+			for(int i = 0; i < count; i++)
 			{
 				// The int Range excludes its upper end, so +1 includes upperbound. Indices below
-				// minRange are never drawn. Example: pool of 5, maxRange 3: upperbound goes 4, 3,
+				// minRange are never drawn. Example: pool of 5, count 3: upperbound goes 4, 3,
 				// 2.
 				int randomIndex = UnityEngine.Random.Range(minRange, upperbound + 1);
 				T tmp = valuesPool[randomIndex];
@@ -144,9 +144,7 @@ public class VELTEREL_Utilities
 			scaleFactor = scaler.referenceResolution.y / Screen.height;
 		}
 		
-		Vector2 posNew = new Vector2(pos.x * scaleFactor, pos.y * scaleFactor);
-		
-		return posNew;
+		return new Vector2(pos.x * scaleFactor, pos.y * scaleFactor);
 	}
 	
 	// Gets the screen space position for the target game object, considering

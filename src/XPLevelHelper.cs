@@ -7,9 +7,9 @@ using UnityEngine;
 public class XPLevelHelper
 {
 
-	const float I = 1.0f / 3.0f;
-	const float II = 1.0f / 2.0f;
-	const float III = 1.0f / 6.0f;
+	const float OneThird = 1.0f / 3.0f;
+	const float OneHalf = 1.0f / 2.0f;
+	const float OneSixth = 1.0f / 6.0f;
 	const int xpConst = 25;
 	const float constWeight = -0.69444f; 
 
@@ -42,9 +42,7 @@ public class XPLevelHelper
 		CalcT ();
 		CalcU ();
 
-		int total = Mathf.FloorToInt (s + u - 0.5f);			
-
-		return total;
+		return Mathf.FloorToInt (s + u - 0.5f);
 	}
 
 	public static int GetCumulativeXPForLevel(int l)
@@ -53,15 +51,14 @@ public class XPLevelHelper
 		// 25·84/6 = 350. Multiplying before dividing keeps the result exact. 25·L exceeds the int
 		// range from l = 350.
 		int L = l * (l + 1) * (2 * l + 1);
-		int total_xp = xpConst * L / 6;
-		return total_xp;
+		return xpConst * L / 6;
 	}
 
 	private static void CalcG()
 	{
 		float part1 = 2 * Mathf.Pow(1.5f, 3);
-		float part2 = 0.75f / Mathf.Pow(I, 2);
-		float part3 = 27f * p / I;
+		float part2 = 0.75f / Mathf.Pow(OneThird, 2);
+		float part3 = 27f * p / OneThird;
 
 		g = (part1-part2+part3) / 27;
 	}
@@ -77,26 +74,26 @@ public class XPLevelHelper
 	private static void CalcR()
 	{
 		float part1 = -(g / 2);
-		float part2 = Mathf.Pow(h, II);
+		float part2 = Mathf.Pow(h, OneHalf);
 
 		r = part1 + part2;
 	}
 
 	private static void CalcS()
 	{
-		s = Mathf.Pow(r, I);
+		s = Mathf.Pow(r, OneThird);
 	}
 
 	private static void CalcT()
 	{
 		float part1 = -(g / 2);
-		float part2 = -Mathf.Pow(h, II);
+		float part2 = -Mathf.Pow(h, OneHalf);
 
 		t = part1 + part2;
 	}
 
 	private static void CalcU()
 	{
-		u = Mathf.Pow(t, I);
+		u = Mathf.Pow(t, OneThird);
 	}
 }
