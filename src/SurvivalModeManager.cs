@@ -140,8 +140,7 @@ public class SurvivalModeManager : Singleton<SurvivalModeManager>, IInitCallBack
 
     public string GetPrefabNameForDifficulty(DifficultyLevel.name diffLevel)
     {
-        SurvivalModeParams survivalMode = GetParamsForDifficulty(diffLevel);
-        return survivalMode.PrefabName;
+        return GetParamsForDifficulty(diffLevel).PrefabName;
     }
 
     IEnumerator StartSurvivalModeTimer()

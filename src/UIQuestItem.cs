@@ -83,8 +83,7 @@ public class UIQuestItem : MonoBehaviour, IReset {
 		if (minutes <= 0) {
 			TimeStampText.text = Ended;
 		} else {
-			string timetext = GetFormattedTextForTime (minutes);
-			TimeStampText.text = timetext;
+			TimeStampText.text = GetFormattedTextForTime (minutes);
 		}
 	}
 

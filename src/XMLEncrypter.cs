@@ -45,8 +45,7 @@ public class XMLEncrypter : MonoBehaviour
 				return;
 			}
 				
-			string decData = xmlDoc.DocumentElement.InnerXml;
-			string encData = Encrypt(decData);
+			string encData = Encrypt(xmlDoc.DocumentElement.InnerXml);
 			
 			Debug.Log("Encrypted!");
 
@@ -73,9 +72,7 @@ public class XMLEncrypter : MonoBehaviour
 			xmlDoc.Load(xmlFilePath);
 			if(xmlDoc.DocumentElement.ChildNodes.Count <= 1)
 			{
-				string decData = Decrypt(xmlDoc.DocumentElement.InnerText);
-				
-				xmlDoc.DocumentElement.InnerXml = decData;
+				xmlDoc.DocumentElement.InnerXml = Decrypt(xmlDoc.DocumentElement.InnerText);
 				
 				xmlDoc.Save(xmlFilePath);
 			}

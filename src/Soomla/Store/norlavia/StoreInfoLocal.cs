@@ -131,14 +131,13 @@ namespace Soomla.Store.norlavia
 
             for (int a = 0; a < virtualGoods.Count; a++)
             {
-                PurchaseWithMarket market = ((PurchasableVirtualItem)virtualGoods[a]).PurchaseType as PurchaseWithMarket;
+                PurchaseWithMarket market = virtualGoods[a].PurchaseType as PurchaseWithMarket;
                 LifetimeVG lifeTime = virtualGoods[a] as LifetimeVG;
 
                 // Keeps only goods bought with real money that are not lifetime items, such as
                 // repeatable consumables.
                 if (market != null && lifeTime == null)
                 {
-                    // This returns ID, not ItemId, which the other lookups in this class use.
                     list.Add(virtualGoods[a].ID);
                 }
             }
