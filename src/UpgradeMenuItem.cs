@@ -89,8 +89,8 @@ public class UpgradeMenuItem : MonoBehaviour
 	
 	public void OpenPowerUpsStore()
 	{
-		// Opens the store only in Survival or on a non-tutorial stage of the Tutorial type; other
-		// game types do nothing.
+		// Opens the store only in Survival or on a non-tutorial campaign stage (Tutorial is the
+		// campaign's value).
 		if(CurrentGame.currentGameType == GameManager.GameType.Tutorial && 
 		   !CurrentGame.currentStage.isTutorial)
 		{

@@ -236,7 +236,7 @@ namespace UnityEngine
         /// <summary>Integer form: max is excluded (min when max &lt;= min).</summary>
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 
-        /// <summary>Float form: both ends included.</summary>
+        /// <summary>Float form: from min up to max.</summary>
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
     }
 }

@@ -153,7 +153,7 @@ namespace UnityEngine
             return System.Math.Max(System.Math.Abs(s.x), System.Math.Max(System.Math.Abs(s.y), System.Math.Abs(s.z)));
         }
 
-        /// <summary>Axis-aligned half extents; a sphere counts as a ball.</summary>
+        /// <summary>Two spheres by centre distance; otherwise axis-aligned half extents (a sphere as a cube).</summary>
         static bool Overlap(Collider a, Collider b)
         {
             Vector3 ca = a.transform.TransformPoint(a.center), cb = b.transform.TransformPoint(b.center);
